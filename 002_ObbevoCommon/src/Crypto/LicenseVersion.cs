@@ -1,0 +1,6 @@
+namespace Obbevo.Common.Crypto;
+
+public enum LicenseVersion
+{
+    V1,
+}

@@ -1,0 +1,8 @@
+namespace Obbevo.Application.Contracts;
+
+public enum ConfigSetResult
+{
+    Added,
+    Updated,
+    Unchanged,
+}

@@ -1,0 +1,3 @@
+namespace Obbevo.Application.Contracts.Events;
+
+public delegate void VoidEvent();

@@ -1,0 +1,6 @@
+namespace Obbevo.Application.Contracts;
+
+public interface ITime
+{
+    DateTime Get();
+}

@@ -1,0 +1,6 @@
+namespace Obbevo.Application.Contracts.Roles;
+
+public interface IDesktopService
+{
+    Task<string> GetActiveAppAsync();
+}

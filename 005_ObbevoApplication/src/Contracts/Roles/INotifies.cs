@@ -1,0 +1,6 @@
+namespace Obbevo.Application.Contracts.Roles;
+
+public interface INotifies
+{
+    Task NotifyAsync(string title, string message);
+}

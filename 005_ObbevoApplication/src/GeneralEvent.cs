@@ -1,0 +1,3 @@
+namespace Obbevo.Application;
+
+public delegate void GeneralEvent();

@@ -1,0 +1,15 @@
+using Obbevo.Application.Contracts;
+
+namespace Obbevo.Application.Services.Config;
+
+public class LastAskedToBeDefaultBrowser : Config<DateTime>
+{
+    private ITime _time;
+
+    public bool IsSet => Value != default;
+
+    public void Set()
+    {
+        Value = _time.Get();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Obbevo.Infrastructure.Services.Linux;
+
+public interface ILinuxDesktopService
+{
+    string DesktopFileName { get; }
+}

@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace Obbevo.Ui.Controls;
+
+public partial class FilterCard : UserControl
+{
+    public FilterCard()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,56 @@
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+
+namespace Obbevo.Ui.Extensions;
+
+public static class ObservableCollectionExtensions
+{
+    public static void Refill<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
+    {
+        collection.Clear();
+        collection.AddRange(items);
+    }
+
+    public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
+    {
+        foreach (var item in items)
+        {
+            collection.Add(item);
+        }
+    }
+
+    public static void HandleChange<T>(this ObservableCollection<T> items, NotifyCollectionChangedEventArgs e, PropertyChangedEventHandler handleChange) where T : INotifyPropertyChanged
+    {
+        if (e.Action == NotifyCollectionChangedAction.Reset)
+        {
+            foreach (T publication in items)
+            {
+                publication.PropertyChanged -= handleChange;
+            }
+        }
+
+        if (e is
+            { Action: NotifyCollectionChangedAction.Remove, OldItems: not null })
+        {
+            foreach (object? oldItem in e.OldItems)
+            {
+                if (oldItem is INotifyPropertyChanged publication)
+                {
+                    publication.PropertyChanged -= handleChange;
+                }
+            }
+        }
+
+        if (e is { Action: NotifyCollectionChangedAction.Add, NewItems: not null })
+        {
+            foreach (object? newItem in e.NewItems)
+            {
+                if (newItem is INotifyPropertyChanged publication)
+                {
+                    publication.PropertyChanged += handleChange;
+                }
+            }
+        }
+    }
+}
