@@ -19,7 +19,7 @@ public class VelopackAutoUpdater
         this.log      = log;
         _manager      = new UpdateManager($"https://updates.example/releases/{Env.RuntimeIdentifier}",
                                           null,
-                                          this.log);
+                                          null);
     }
 
     public void WatchForUpdates(CancellationToken ct = default)
@@ -64,7 +64,7 @@ public class VelopackAutoUpdater
                              }
 
                              log.LogInformation("Found updates, applying...");
-                             await _manager.DownloadUpdatesAsync(update, null, false, ct);
+                             await _manager.DownloadUpdatesAsync(update, null, ct);
                              await NotifyUser($"Please relaunch to update to version {update.TargetFullRelease.Version}.");
                          },
                          e =>

@@ -43,7 +43,7 @@ public partial class App : Avalonia.Application
     {
         AvaloniaXamlLoader.Load(this);
 
-        Styles.StyleLoader.LoadStyles();
+        Ui.Styles.StyleLoader.LoadStyles();
 
         System.AppDomain.CurrentDomain.UnhandledException += HandleException;
     }

@@ -41,6 +41,7 @@ public class DesignUiModule : Module
         builder.RegisterType<EmptyStorageService>().As<IReadsFile, IWritesFile>();
         builder.RegisterType<EmptyLicenseService>().As<ILicenseService>();
         builder.RegisterType<EmptyLaunchService>().As<ILaunchesUrls>();
+        builder.RegisterType<EmptyBrowserService>().As<ISetsDefaultBrowser>();
 
         builder.RegisterType<DarkModeConfig>().AsSelf();
         builder.RegisterType<ThemeService>().As<IThemeService>()

@@ -60,6 +60,20 @@ public partial class EmptyRepo : IRepo
         return Tasks.ForVoid(_browsers.Add, browser.Id, browser);
     }
 
+    public Task Add(IEnumerable<Browser> browsers)
+    {
+        return Tasks.ForVoid(() =>
+        {
+            foreach (var browser in browsers)
+                Add(browser);
+        });
+    }
+
+    public Task Update(Browser browser)
+    {
+        return Tasks.ForVoid(() => _browsers[browser.Id] = browser);
+    }
+
     public Task<List<Browser>> GetBrowsers()
     {
         return _browsers.Values.ToList().AsTask();
@@ -78,6 +92,20 @@ public partial class EmptyRepo : IRepo
     public Task Add(Profile profile)
     {
         return Tasks.ForVoid(_profiles.Add, profile.Id, profile);
+    }
+
+    public Task Add(IEnumerable<Profile> profiles)
+    {
+        return Tasks.ForVoid(() =>
+        {
+            foreach (var profile in profiles)
+                Add(profile);
+        });
+    }
+
+    public Task Update(Profile profile)
+    {
+        return Tasks.ForVoid(() => _profiles[profile.Id] = profile);
     }
 
     public Task Update(IEnumerable<Profile> profiles)
@@ -107,6 +135,11 @@ public partial class EmptyRepo : IRepo
     public Task Add(Rule pref)
     {
         return Tasks.ForVoid(_rules.Add, pref.Id, pref);
+    }
+
+    public Task Update(Rule pref)
+    {
+        return Tasks.ForVoid(() => _rules[pref.Id] = pref);
     }
 
     public Task<List<Rule>> GetRules()
@@ -165,5 +198,10 @@ public partial class EmptyRepo : IRepo
     public Task Add(Config setting)
     {
         return Tasks.ForVoid(_configs.Add, setting.Id, setting);
+    }
+
+    public Task Update(Config setting)
+    {
+        return Tasks.ForVoid(() => _configs[setting.Id] = setting);
     }
 }

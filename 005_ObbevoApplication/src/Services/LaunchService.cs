@@ -33,7 +33,7 @@ public class LaunchService(IRepo repo, INotifies notifier, ILaunchesBrowsers lau
         {
             var match = await GetMatchAsync(url);
 
-            if (match.Browser == Browser.Unknown)
+            if (match.Browser.Id == Browser.Unknown.Id)
             {
                 log.LogWarning("No match for URL: {url}", url);
                 continue;

@@ -1,6 +1,6 @@
 namespace Obbevo.Infrastructure.Data;
 
-using System.Threading.Tasks;
+using global::System.Threading.Tasks;
 
 using Obbevo.Application.Contracts;
 using Obbevo.Application.Services;

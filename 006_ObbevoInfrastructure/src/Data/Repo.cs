@@ -37,7 +37,7 @@ public class Repo : IDbRepo
     public virtual Task<Rule?> GetRule(int id)
     {
         return _db.QueryAsync(async ctx => await ctx.Rule.AsNoTracking().FirstOrDefaultAsync(rule => rule.Id == id),
-            _queryTimeout);
+            _queryTimeout, null);
     }
 
     public virtual Task<List<Rule>> GetRulesForBrowser(Browser browser)
@@ -52,7 +52,7 @@ public class Repo : IDbRepo
     public virtual Task<LicenseData?> GetLicense()
     {
         return _db.QueryAsync(async ctx => await ctx.License.AsNoTracking().FirstOrDefaultAsync(),
-            _queryTimeout);
+            _queryTimeout, null);
     }
 
     public virtual Task<List<Config>> GetConfigs()
@@ -63,7 +63,7 @@ public class Repo : IDbRepo
     public virtual Task<Config?> GetConfig(string id)
     {
         return _db.QueryAsync(async ctx => await ctx.Config.AsNoTracking().FirstOrDefaultAsync(s => s.Id == id),
-            _queryTimeout);
+            _queryTimeout, null);
     }
 
     public async Task Add(IEnumerable<Browser> browsers)
@@ -162,7 +162,7 @@ public class Repo : IDbRepo
 
     public virtual async Task<int> GetRuleMaxPriority()
     {
-        return await _db.QueryAsync(async ctx => await ctx.Rule.AsNoTracking().MaxAsync(rule => rule.Priority));
+        return await _db.QueryAsync(async ctx => await ctx.Rule.AsNoTracking().MaxAsync(rule => (int?)rule.Priority) ?? 0);
     }
 
     public Task Update(Config setting)

@@ -16,7 +16,7 @@ public class RepoSerializer : IRepoSerializer
     {
         if (!File.Exists(filePath)) return null;
 
-        return await Effect.Try(async () => JsonSerializer.Deserialize<RepoData>(await File.ReadAllTextAsync(filePath)));
+        return await Effect.Try(async () => JsonSerializer.Deserialize<RepoData>(await File.ReadAllTextAsync(filePath)), (RepoData?)null);
     }
 
     public async Task<bool> SaveAsync(RepoData data, string filePath)

@@ -5,20 +5,10 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace Obbevo.Ui.Controls;
 
-public class PatternEditor : UserControl
+public partial class PatternEditor : UserControl
 {
     public PatternEditor()
     {
         InitializeComponent(loadXaml: true);
-    }
-
-    [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.2.3.0")]
-    [ExcludeFromCodeCoverage]
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
     }
 }

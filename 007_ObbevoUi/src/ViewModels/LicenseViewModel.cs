@@ -9,7 +9,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Obbevo.Application.Contracts;
 using Obbevo.Application.Contracts.Roles;
 using Obbevo.Application.Services;
-using Obbevo.Application.Services.Threads;
+using static Obbevo.Application.Services.Threads;
 using Obbevo.Common.Crypto;
 using Obbevo.Domain;
 

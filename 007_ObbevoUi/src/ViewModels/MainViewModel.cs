@@ -10,7 +10,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Obbevo.Application.Contracts;
 using Obbevo.Application.Contracts.Roles;
 using Obbevo.Application.Services;
-using Obbevo.Application.Services.Threads;
+using static Obbevo.Application.Services.Threads;
 using Obbevo.Domain;
 using Obbevo.Domain.Events;
 

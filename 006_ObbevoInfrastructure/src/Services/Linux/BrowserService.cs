@@ -21,7 +21,7 @@ public partial class BrowserService : IFindsBrowsers, ILaunchesBrowsers, ISetsDe
     public Task<bool> LaunchBrowserAsync(Browser browser, string url, Profile profile = null,
         bool newInstance = false)
     {
-        Bash.FireAndForget(browser.Command, [..browser.GetArgs(profile, false), url]);
+        Proc.FireAndForget(browser.Command, [..browser.GetArgs(profile, false), url]);
         return true.AsTask();
     }
 
@@ -35,10 +35,10 @@ public partial class BrowserService : IFindsBrowsers, ILaunchesBrowsers, ISetsDe
         {
             BrowserType.Brave    => GetChromeProfiles($"{Env.UserHome}/.config/BraveSoftware/Brave-Browser"),
             BrowserType.Chrome   => GetChromeProfiles($"{Env.UserHome}/.config/google-chrome"),
-            BrowserType.Chromium => GetChromeProfiles($"{Env.UserHome}/snap/chromium/common/chromium", "~/.config/chromium"),
+            BrowserType.Chromium => GetChromeProfiles($"{Env.UserHome}/snap/chromium/common/chromium", $"{Env.UserHome}/.config/chromium"),
             BrowserType.Edge     => GetChromeProfiles($"{Env.UserHome}/.config/microsoft-edge"),
             BrowserType.Firefox  => await GetFirefoxProfilesAsync(),
-            BrowserType.Firefox2 => await GetFirefoxProfilesAsync(),
+            BrowserType.FirefoxNightly => await GetFirefoxProfilesAsync(),
             BrowserType.Opera    => GetChromeProfiles($"{Env.UserHome}/.config/opera"),
             BrowserType.Vivaldi  => GetChromeProfiles($"{Env.UserHome}/.config/vivaldi"),
             _                    => []
@@ -65,7 +65,7 @@ public partial class BrowserService : IFindsBrowsers, ILaunchesBrowsers, ISetsDe
                 .Select(profileDir =>
                 {
                     var name = FirefoxProfile.GetNameOnly(profileDir);
-                    return new Profile(name, name);
+                    return new Profile(name, name, "");
                 })
                 .ToList();
         }, []);

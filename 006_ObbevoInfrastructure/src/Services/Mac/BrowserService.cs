@@ -44,7 +44,7 @@ public class BrowserService : IFindsBrowsers, ILaunchesBrowsers, ISetsDefaultBro
             BrowserType.Chromium => GetChromeProfiles("Chromium"),
             BrowserType.Edge    => GetChromeProfiles(@"Microsoft Edge"),
             BrowserType.Firefox => await GetFirefoxProfilesAsync(),
-            BrowserType.Firefox2 => await GetFirefoxProfilesAsync(),
+            BrowserType.FirefoxNightly => await GetFirefoxProfilesAsync(),
             BrowserType.Opera   => GetChromeProfiles(@"com.operasoftware.Opera"),
             BrowserType.Safari  => [],
             BrowserType.Unknown => [],
@@ -61,7 +61,7 @@ public class BrowserService : IFindsBrowsers, ILaunchesBrowsers, ISetsDefaultBro
             return stdout.Select(profileDirName =>
             {
                 var name = FirefoxProfile.GetNameOnly(profileDirName);
-                return new Profile(name, name);
+                return new Profile(name, name, "");
             }).ToList();
 
         }, []);
@@ -79,7 +79,7 @@ public class BrowserService : IFindsBrowsers, ILaunchesBrowsers, ISetsDefaultBro
             MacApp.MapArgs(browser, url, profile, false);
 
         await Tasks.None;
-        return Bash.FireAndForget(exe, args);
+        return Proc.FireAndForget(exe, args);
     }
 
     public Task<bool> SetDefaultBrowserAsync() => _mac.SetDefaultBrowserAsync();

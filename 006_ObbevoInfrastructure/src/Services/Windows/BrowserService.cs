@@ -1,8 +1,6 @@
 using System.Collections.Immutable;
 using System.Runtime.Versioning;
 using Obbevo.Application;
-using Obbevo.Application.Contracts.Commands;
-using Obbevo.Application.Contracts.Queries;
 using Obbevo.Application.Contracts.Roles;
 using Obbevo.Domain;
 using Obbevo.Domain.Extensions;
@@ -70,7 +68,7 @@ public class BrowserService(
       BrowserType.Chromium => GetChromeProfiles($"{Env.LocalAppData}/Chromium/User Data"),
       BrowserType.Edge => GetChromeProfiles($"{Env.LocalAppData}/Microsoft/Edge/User Data"),
       BrowserType.Firefox => GetFirefoxProfiles(),
-      BrowserType.FirefoxDev => GetFirefoxProfiles(),
+      BrowserType.FirefoxNightly => GetFirefoxProfiles(),
       BrowserType.Opera => GetChromeProfiles($"{Env.AppData}/Opera Software/Opera Stable"),
       BrowserType.Vivaldi => GetChromeProfiles($"{Env.LocalAppData}/Vivaldi/User Data"),
       _ => []

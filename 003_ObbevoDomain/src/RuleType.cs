@@ -1,0 +1,7 @@
+namespace Obbevo.Domain;
+
+public enum RuleType
+{
+  Url,
+  Exact
+}

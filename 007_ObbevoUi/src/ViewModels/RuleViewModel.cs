@@ -1,0 +1,180 @@
+/*
+ * The rules screen: every rule in priority order (highest first) with the stored browsers and
+ * profiles as its choices, a card to add a rule at the top, and delete, promote and demote for the
+ * selection. The catch-all rule stays last and can be neither deleted nor moved. Edits of a card
+ * are stored as they happen; rules added or removed elsewhere show up through RuleEvent.
+ */
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using CommunityToolkit.Mvvm.ComponentModel;
+using Obbevo.Application.Contracts;
+using Obbevo.Application.Services;
+using Obbevo.Domain;
+using Obbevo.Domain.Events;
+using Obbevo.Ui.Extensions;
+using Obbevo.Ui.Model;
+using static Obbevo.Application.Services.Threads;
+
+namespace Obbevo.Ui.ViewModels;
+
+public partial class RuleViewModel : ViewModelBase, IRuleViewModel
+{
+    private static readonly HashSet<string> _storedProperties =
+        [nameof(ObservableRule.Pattern), nameof(ObservableRule.BrowserId), nameof(ObservableRule.ProfileId)];
+
+    private readonly IRepo _repo;
+    private readonly IEventService _events;
+    private List<Browser> _browsers = [];
+    private List<Profile> _profiles = [];
+
+    [ObservableProperty]
+    private ObservableCollection<ObservableRule> _items = [];
+
+    [ObservableProperty]
+    private ObservableRule? _selection;
+
+    [ObservableProperty]
+    private ObservableRule _toAdd = ObservableRule.From(Rule.None);
+
+    [ObservableProperty]
+    private bool _haveSelection;
+
+    [ObservableProperty]
+    private bool _isSelectionCatchAll;
+
+    [ObservableProperty]
+    private bool _selectionIsFirst;
+
+    [ObservableProperty]
+    private bool _selectionIsLast;
+
+    public RuleViewModel(IRepo repo, IEventService events)
+    {
+        _repo = repo;
+        _events = events;
+    }
+
+    public void Init()
+    {
+        Items.CollectionChanged += (_, e) => Items.HandleChange(e, HandleItemChanged);
+
+        _events.Subscribe<RuleEvent.Added>(added => Main.RunAsync(() =>
+        {
+            if (Items.Any(item => item.Source.Id == added.Rule.Id))
+                return;
+            var index = Items.TakeWhile(item => item.Priority >= added.Rule.Priority).Count();
+            Items.Insert(index, WithChoices(ObservableRule.From(added.Rule)));
+        }));
+        _events.Subscribe<RuleEvent.Removed>(removed => Main.RunAsync(() =>
+        {
+            if (Items.FirstOrDefault(item => item.Id == removed.Rule.Id) is { } match)
+                Items.Remove(match);
+        }));
+        _events.Subscribe<BrowserEvent.Added>(LoadChoicesAsync);
+        _events.Subscribe<BrowserEvent.Updated>(LoadChoicesAsync);
+        _events.Subscribe<BrowserEvent.Removed>(LoadChoicesAsync);
+        _events.Subscribe<ProfileEvent.Added>(LoadChoicesAsync);
+        _events.Subscribe<ProfileEvent.Updated>(LoadChoicesAsync);
+        _events.Subscribe<ProfileEvent.Removed>(LoadChoicesAsync);
+
+        _ = Task.Run(LoadAsync);
+    }
+
+    private async Task LoadAsync()
+    {
+        var rules = await _repo.GetRules();
+        _browsers = await _repo.GetBrowsers();
+        _profiles = await _repo.GetProfiles();
+        var mapped = rules.Select(rule => WithChoices(ObservableRule.From(rule))).ToList();
+
+        await Main.RunAsync(() =>
+        {
+            ToAdd = WithChoices(ObservableRule.From(Rule.None));
+            Items.Refill(mapped);
+        });
+    }
+
+    private async Task LoadChoicesAsync()
+    {
+        _browsers = await _repo.GetBrowsers();
+        _profiles = await _repo.GetProfiles();
+
+        await Main.RunAsync(() =>
+        {
+            foreach (var item in Items.Append(ToAdd))
+                WithChoices(item);
+        });
+    }
+
+    private ObservableRule WithChoices(ObservableRule rule) =>
+        rule.WithBrowserChoices(_browsers).WithProfileChoices(_profiles);
+
+    private void HandleItemChanged(object? sender, PropertyChangedEventArgs e)
+    {
+        if (sender is not ObservableRule { IsValid: true } item || !_storedProperties.Contains(e.PropertyName ?? ""))
+            return;
+
+        _ = Task.Run(async () => await _repo.Update(item.Source));
+    }
+
+    public async Task HandleAddClicked()
+    {
+        var toAdd = ToAdd;
+        if (!toAdd.IsValid)
+            return;
+
+        var maxPriority = await _repo.GetRuleMaxPriority();
+        toAdd.Priority = Math.Max(maxPriority + 1, 1);
+
+        Items.Insert(0, toAdd);
+        await _repo.Add(toAdd.Source);
+        toAdd.Id = toAdd.Source.Id;
+
+        ToAdd = WithChoices(ObservableRule.From(Rule.None));
+    }
+
+    public async Task HandleDeleteClicked()
+    {
+        var toDelete = Selection;
+        if (toDelete is null || toDelete.IsCatchAll || !Items.Remove(toDelete))
+            return;
+
+        await _repo.Remove(toDelete.Source);
+    }
+
+    public Task HandlePromoteClicked()
+    {
+        var index = Selection is null ? -1 : Items.IndexOf(Selection);
+        return index > 0 ? Swap(index, index - 1) : Tasks.None;
+    }
+
+    public Task HandleDemoteClicked()
+    {
+        var index = Selection is null ? -1 : Items.IndexOf(Selection);
+        return index >= 0 && index < Items.Count - 1 && !Items[index + 1].IsCatchAll ? Swap(index, index + 1) : Tasks.None;
+    }
+
+    private async Task Swap(int oldIndex, int newIndex)
+    {
+        var oldItem = Items[oldIndex];
+        var newItem = Items[newIndex];
+        if (oldItem.IsCatchAll || newItem.IsCatchAll)
+            return;
+
+        (oldItem.Priority, newItem.Priority) = (newItem.Priority, oldItem.Priority);
+        (Items[oldIndex], Items[newIndex]) = (newItem, oldItem);
+        Selection = oldItem;
+
+        await _repo.Update(oldItem.Source);
+        await _repo.Update(newItem.Source);
+    }
+
+    partial void OnSelectionChanged(ObservableRule? value)
+    {
+        var index = value is null ? -1 : Items.IndexOf(value);
+        HaveSelection = index >= 0;
+        IsSelectionCatchAll = value?.IsCatchAll ?? false;
+        SelectionIsFirst = index == 0;
+        SelectionIsLast = index == Items.Count - 1 || (index >= 0 && Items[index + 1].IsCatchAll);
+    }
+}

@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace Obbevo.Ui.Views;
+
+public partial class MainView : UserControl
+{
+    public MainView()
+    {
+        InitializeComponent();
+    }
+}
