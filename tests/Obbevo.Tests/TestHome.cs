@@ -8,6 +8,29 @@ using Obbevo.Linux;
 namespace Obbevo.Tests;
 
 /// <summary>
+/// Registers one instance for T, over what the container had for it.
+/// </summary>
+public class Override<T>(T instance) : Module where T : class
+{
+    protected override void Load(ContainerBuilder builder) => builder.RegisterInstance(instance).As<T>();
+}
+
+/// <summary>
+/// Notifications, kept instead of shown.
+/// </summary>
+public class RecordingNotifier : Application.Contracts.Roles.INotifies
+{
+    public List<string> Titles { get; } = [];
+
+    public Task NotifyAsync(string title, string message)
+    {
+        lock (Titles)
+            Titles.Add(title);
+        return Task.CompletedTask;
+    }
+}
+
+/// <summary>
 /// A temporary HOME (so Env.AppDir, app.db and repo.json are the test's own), a bin folder first
 /// on PATH for fake programs, and the Linux container as Program builds it.
 /// </summary>
