@@ -162,7 +162,8 @@ public partial class RuleViewModel : ViewModelBase, IRuleViewModel
             return;
 
         (oldItem.Priority, newItem.Priority) = (newItem.Priority, oldItem.Priority);
-        (Items[oldIndex], Items[newIndex]) = (newItem, oldItem);
+        Items.Move(oldIndex, newIndex);
+        Selection = null;
         Selection = oldItem;
 
         await _repo.Update(oldItem.Source);
