@@ -90,6 +90,21 @@ public sealed class TestHome : IDisposable
             Directory.GetFiles(dir).Order().Select(f => File.ReadAllLines(f)).ToList();
     }
 
+    /// <summary>
+    /// Leaves on PATH only the bin folder and links to the named system programs, so that no
+    /// browser of this machine is found.
+    /// </summary>
+    public void RestrictPath(params string[] programs)
+    {
+        var tools = Directory.CreateDirectory(Path.Combine(Dir, "tools")).FullName;
+        foreach (var program in programs)
+        {
+            var target = _path!.Split(':').Select(d => Path.Combine(d, program)).First(File.Exists);
+            File.CreateSymbolicLink(Path.Combine(tools, program), target);
+        }
+        Environment.SetEnvironmentVariable("PATH", $"{Bin}:{tools}");
+    }
+
     public static async Task Until(Func<bool> condition, int milliseconds = 10000)
     {
         for (var waited = 0; !condition() && waited < milliseconds; waited += 50)

@@ -76,7 +76,7 @@ public class SystemSyncService(
     {
         var removedBrowserIds = knownBrowsers
             .Keys
-            .Where(id => foundBrowsers.ContainsKey(id) is false)
+            .Where(id => foundBrowsers.ContainsKey(id) is false && knownBrowsers[id].Type is not BrowserType.Custom)
             .ToList();
 
         if (removedBrowserIds.Count is 0)
@@ -91,7 +91,7 @@ public class SystemSyncService(
             {
                 foreach (var r in rulesToRemove)
                 {
-                    r.BrowserId = knownBrowsers.Keys.FirstOrDefault();
+                    r.BrowserId = knownBrowsers.Keys.FirstOrDefault(foundBrowsers.ContainsKey);
                     await repo.Update(r);
                 }
             }

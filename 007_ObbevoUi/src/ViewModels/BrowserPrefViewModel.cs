@@ -57,15 +57,15 @@ public partial class BrowserPrefViewModel : ViewModelBase, IBrowserPrefViewModel
         _events = events;
         _setup = setup;
 
-        _events.Subscribe<BrowserEvent.Added>(e => Items.Add(ObservableBrowser.From(e.Browser)));
-        _events.Subscribe<BrowserEvent.Removed>(e =>
+        _events.Subscribe<BrowserEvent.Added>(e => Main.RunAsync(() => Items.Add(ObservableBrowser.From(e.Browser))));
+        _events.Subscribe<BrowserEvent.Removed>(e => Main.RunAsync(() =>
         {
             // Matching by Id tolerates an entry that is already gone, since HandleDeleteClicked
             // removes the item from Items before the repository removes it.
             var existing = Items.FirstOrDefault(item => item.Id == e.Browser.Id);
             if (existing != null)
                 Items.Remove(existing);
-        });
+        }));
         Items.CollectionChanged += (_, e) => Items.HandleChange(e, HandleItemChanged);
         // Starts loading off the calling thread so the constructor returns at once.
         Task.Run(LoadAsync);
@@ -109,14 +109,10 @@ public partial class BrowserPrefViewModel : ViewModelBase, IBrowserPrefViewModel
         if (!Items.Remove(selection))
             return;
 
-        // Rules are read before the browser is removed, while they are still linked to its id.
+        // Rules are read and moved before the browser is removed, while they are still linked to its id.
         var prefs = await GetRules(selection);
-        if (!await _repo.TryRemoveBrowser(selection.Id))
-        {
-            return;
-        }
-
         await AddPrefsBack(prefs);
+        await _repo.TryRemoveBrowser(selection.Id);
     }
 
     private Task<List<Rule>> GetRules(ObservableBrowser selection) =>
@@ -136,7 +132,7 @@ public partial class BrowserPrefViewModel : ViewModelBase, IBrowserPrefViewModel
         foreach (var pref in prefs)
         {
             pref.BrowserId = newBrowser.Id;
-            await _repo.Add(pref);
+            await _repo.Update(pref);
         }
     }
 

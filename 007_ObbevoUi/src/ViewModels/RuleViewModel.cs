@@ -58,13 +58,7 @@ public partial class RuleViewModel : ViewModelBase, IRuleViewModel
     {
         Items.CollectionChanged += (_, e) => Items.HandleChange(e, HandleItemChanged);
 
-        _events.Subscribe<RuleEvent.Added>(added => Main.RunAsync(() =>
-        {
-            if (Items.Any(item => item.Source.Id == added.Rule.Id))
-                return;
-            var index = Items.TakeWhile(item => item.Priority >= added.Rule.Priority).Count();
-            Items.Insert(index, WithChoices(ObservableRule.From(added.Rule)));
-        }));
+        _events.Subscribe<RuleEvent.Added>(added => Main.RunAsync(() => Show(added.Rule)));
         _events.Subscribe<RuleEvent.Removed>(removed => Main.RunAsync(() =>
         {
             if (Items.FirstOrDefault(item => item.Id == removed.Rule.Id) is { } match)
@@ -83,15 +77,19 @@ public partial class RuleViewModel : ViewModelBase, IRuleViewModel
     private async Task LoadAsync()
     {
         var rules = await _repo.GetRules();
-        _browsers = await _repo.GetBrowsers();
-        _profiles = await _repo.GetProfiles();
-        var mapped = rules.Select(rule => WithChoices(ObservableRule.From(rule))).ToList();
+        await Main.RunAsync(() => rules.ForEach(Show));
+        await LoadChoicesAsync();
+    }
 
-        await Main.RunAsync(() =>
-        {
-            ToAdd = WithChoices(ObservableRule.From(Rule.None));
-            Items.Refill(mapped);
-        });
+    /// <summary>
+    /// Inserts the rule by its priority, unless the list already has it.
+    /// </summary>
+    private void Show(Rule rule)
+    {
+        if (Items.Any(item => item.Source.Id == rule.Id))
+            return;
+        var index = Items.TakeWhile(item => item.Priority >= rule.Priority).Count();
+        Items.Insert(index, WithChoices(ObservableRule.From(rule)));
     }
 
     private async Task LoadChoicesAsync()
