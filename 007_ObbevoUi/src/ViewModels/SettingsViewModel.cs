@@ -16,6 +16,7 @@ public partial class SettingsViewModel : ViewModelBase, ISettingsViewModel
 {
     private readonly IThemeService _theme;
     private readonly ISetsDefaultBrowser _defaulter;
+    private readonly Task _loaded;
 
     [ObservableProperty]
     private bool _isDarkMode;
@@ -28,7 +29,7 @@ public partial class SettingsViewModel : ViewModelBase, ISettingsViewModel
         _theme = theme;
         _defaulter = defaulter;
 
-        Task.Run(async () =>
+        _loaded = Task.Run(async () =>
         {
             IsDarkMode = await _theme.DarkMode.Get();
             IsDefaultBrowser = await _defaulter.GetIsDefaultBrowserAsync();
@@ -37,12 +38,14 @@ public partial class SettingsViewModel : ViewModelBase, ISettingsViewModel
 
     public async Task HandleDarkModeClicked()
     {
+        await _loaded;
         await _theme.ToggleDarkMode();
         IsDarkMode = await _theme.DarkMode.Get();
     }
 
     public async Task HandleDefaultBrowserClicked()
     {
+        await _loaded;
         await _defaulter.ToggleDefaultBrowserAsync();
         IsDefaultBrowser = await _defaulter.GetIsDefaultBrowserAsync();
     }
