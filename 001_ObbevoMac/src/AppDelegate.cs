@@ -55,6 +55,8 @@ public class AppDelegate : NSApplicationDelegate
 
             NSApplication.SharedApplication.InvokeOnMainThread(() =>
             {
+                // URLs opened on the main thread while the wait ran out count as opened too.
+                didOpenUrls = didOpenUrls || _urlsOpened.Wait(0);
                 PostFakeEvent();
                 NSApplication.SharedApplication.Stop(new NSObject());
             });

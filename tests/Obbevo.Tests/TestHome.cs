@@ -69,9 +69,9 @@ public sealed class TestHome : IDisposable
     /// <summary>
     /// Writes an executable script into the bin folder.
     /// </summary>
-    public string AddProgram(string name, string script)
+    public string AddProgram(string name, string script, string? dir = null)
     {
-        var path = Path.Combine(Bin, name);
+        var path = Path.Combine(dir ?? Bin, name);
         File.WriteAllText(path, "#!/bin/bash\n" + script + "\n");
         File.SetUnixFileMode(path, (UnixFileMode)0b111_101_101);
         return path;
@@ -80,8 +80,8 @@ public sealed class TestHome : IDisposable
     /// <summary>
     /// A program that records each start's arguments, one a line, in a file of its own under calls/NAME.
     /// </summary>
-    public string AddRecorder(string name) =>
-        AddProgram(name, $"mkdir -p '{Dir}/calls/{name}'; printf '%s\\n' \"$@\" > \"{Dir}/calls/{name}/$(date +%s%N)\"");
+    public string AddRecorder(string name, string? dir = null) =>
+        AddProgram(name, $"mkdir -p '{Dir}/calls/{name}'; printf '%s\\n' \"$@\" > \"{Dir}/calls/{name}/$(date +%s%N)\"", dir);
 
     public List<string[]> Calls(string name)
     {

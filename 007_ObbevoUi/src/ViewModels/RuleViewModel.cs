@@ -26,6 +26,7 @@ public partial class RuleViewModel : ViewModelBase, IRuleViewModel
     private readonly IEventService _events;
     private List<Browser> _browsers = [];
     private List<Profile> _profiles = [];
+    private readonly SemaphoreSlim _listLock = new(1, 1);
 
     [ObservableProperty]
     private ObservableCollection<ObservableRule> _items = [];
@@ -58,28 +59,55 @@ public partial class RuleViewModel : ViewModelBase, IRuleViewModel
     {
         Items.CollectionChanged += (_, e) => Items.HandleChange(e, HandleItemChanged);
 
-        _events.Subscribe<RuleEvent.Added>(added => Main.RunAsync(() => Show(added.Rule)));
-        _events.Subscribe<RuleEvent.Removed>(removed => Main.RunAsync(() =>
+        _events.Subscribe<RuleEvent.Added>(added => Locked(() => Main.RunAsync(() => Show(added.Rule))));
+        _events.Subscribe<RuleEvent.Removed>(removed => Locked(() => Main.RunAsync(() =>
         {
             if (Items.FirstOrDefault(item => item.Id == removed.Rule.Id) is { } match)
                 Items.Remove(match);
-        }));
-        _events.Subscribe<BrowserEvent.Added>(LoadChoicesAsync);
-        _events.Subscribe<BrowserEvent.Updated>(LoadChoicesAsync);
-        _events.Subscribe<BrowserEvent.Removed>(LoadChoicesAsync);
-        _events.Subscribe<ProfileEvent.Added>(LoadChoicesAsync);
-        _events.Subscribe<ProfileEvent.Updated>(LoadChoicesAsync);
-        _events.Subscribe<ProfileEvent.Removed>(LoadChoicesAsync);
+        })));
+        _events.Subscribe<BrowserEvent.Added>(LoadAsync);
+        _events.Subscribe<BrowserEvent.Updated>(LoadAsync);
+        _events.Subscribe<BrowserEvent.Removed>(LoadAsync);
+        _events.Subscribe<ProfileEvent.Added>(LoadAsync);
+        _events.Subscribe<ProfileEvent.Updated>(LoadAsync);
+        _events.Subscribe<ProfileEvent.Removed>(LoadAsync);
 
         _ = Task.Run(LoadAsync);
     }
 
-    private async Task LoadAsync()
+    /// <summary>
+    /// Loading and the rule events change the list one at a time.
+    /// </summary>
+    private async Task Locked(Func<Task> change)
+    {
+        await _listLock.WaitAsync();
+        try
+        {
+            await change();
+        }
+        finally
+        {
+            _listLock.Release();
+        }
+    }
+
+    /// <summary>
+    /// Shows the stored rules with the stored browsers and profiles as their choices. The cards are
+    /// made anew, choices first: a card on screen whose choices changed would lose its selection.
+    /// </summary>
+    private Task LoadAsync() => Locked(async () =>
     {
         var rules = await _repo.GetRules();
-        await Main.RunAsync(() => rules.ForEach(Show));
-        await LoadChoicesAsync();
-    }
+        _browsers = await _repo.GetBrowsers();
+        _profiles = await _repo.GetProfiles();
+        var mapped = rules.Select(rule => WithChoices(ObservableRule.From(rule))).ToList();
+
+        await Main.RunAsync(() =>
+        {
+            ToAdd = WithChoices(ObservableRule.From(ToAdd.Map()));
+            Items.Refill(mapped);
+        });
+    });
 
     /// <summary>
     /// Inserts the rule by its priority, unless the list already has it.
@@ -90,18 +118,6 @@ public partial class RuleViewModel : ViewModelBase, IRuleViewModel
             return;
         var index = Items.TakeWhile(item => item.Priority >= rule.Priority).Count();
         Items.Insert(index, WithChoices(ObservableRule.From(rule)));
-    }
-
-    private async Task LoadChoicesAsync()
-    {
-        _browsers = await _repo.GetBrowsers();
-        _profiles = await _repo.GetProfiles();
-
-        await Main.RunAsync(() =>
-        {
-            foreach (var item in Items.Append(ToAdd))
-                WithChoices(item);
-        });
     }
 
     private ObservableRule WithChoices(ObservableRule rule) =>
