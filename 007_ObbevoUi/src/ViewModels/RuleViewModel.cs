@@ -165,9 +165,12 @@ public partial class RuleViewModel : ViewModelBase, IRuleViewModel
     public Task HandleDemoteClicked()
     {
         var index = Selection is null ? -1 : Items.IndexOf(Selection);
-        return index >= 0 && index < Items.Count - 1 && !Items[index + 1].IsCatchAll ? Swap(index, index + 1) : Tasks.None;
+        return index >= 0 && index < Items.Count - 1 ? Swap(index, index + 1) : Tasks.None;
     }
 
+    /// <summary>
+    /// Swaps the priorities of two neighbours and stores both; the catch-all never moves.
+    /// </summary>
     private async Task Swap(int oldIndex, int newIndex)
     {
         var oldItem = Items[oldIndex];
