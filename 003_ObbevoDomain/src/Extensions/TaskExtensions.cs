@@ -13,7 +13,7 @@ public static class TaskExtensions
 
   public static void Await(this Task task) => task.GetAwaiter().GetResult();
 
-  public static void AwaitSync(this Task task) => task.GetAwaiter().GetResult();
+  public static void AwaitSync(this Task task) => task.Await();
 
   public static ConfiguredTaskAwaitable AnyContext(this Task task) => task.ConfigureAwait(false);
 

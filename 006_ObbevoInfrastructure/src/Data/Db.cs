@@ -33,6 +33,7 @@ public class Db(IDbContextFactory<AppDbContext> factory, IEventService events) :
 
     public async Task<T> QueryAsync<T>(Func<IAppDbContext, Task<T>> query, TimeSpan timeout, T fallback)
     {
+        // The schema is made before the time starts, so only the query itself can run out of it.
         await EnsureCreatedAsync();
         var task = QueryAsync(query);
         return await ((Task)task).ExpiresIn(timeout) ? await task : fallback;
