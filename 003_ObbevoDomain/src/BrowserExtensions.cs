@@ -16,7 +16,7 @@ public static class BrowserExtensions
 
     if (browser.Type.IsFirefox())
     {
-      return ["-P", profile.CosmeticName, newWindow ? "--new-window" : ""];
+      return ["-P", $"\"{profile.CosmeticName}\"", newWindow ? "--new-window" : ""];
     }
 
     if (browser.Type.IsChromeLike())

@@ -32,19 +32,24 @@ public class CoreTests
     }
 
     [Fact]
-    public async Task GetMatchAsync_NoRuleOrEmptyUrlGivesNoMatch_UnknownProfileFallsBackToFirstProfile()
+    public async Task GetMatchAsync_NoRuleOrEmptyUrlGivesNoMatch_UnknownProfileFallsBackToAProfileOfTheRulesBrowser()
     {
         var repo = new EmptyRepo();
         var launcher = LaunchServiceOver(repo);
         var edge = (await repo.GetBrowsers()).Single(b => b.Type == BrowserType.Edge);
+        var safari = (await repo.GetBrowsers()).Single(b => b.Type == BrowserType.Safari);
         await repo.Add(new Rule(200, 0, "gone-profile", RuleType.Url, edge.Id, "no-such-profile"));
+        await repo.Add(new Rule(201, 0, "no-profiles", RuleType.Url, safari.Id, "no-such-profile"));
 
         Assert.Same(launcher.NoMatch, await launcher.GetMatchAsync("https://gnu.org"));
         Assert.Same(launcher.NoMatch, await launcher.GetMatchAsync(" "));
 
         var fallback = await launcher.GetMatchAsync("https://example.org/gone-profile");
         Assert.Same(edge, fallback.Browser);
-        Assert.Equal((await repo.GetProfiles()).First().Id, fallback.Profile.Id);
+        // The repository's first profile is a Firefox one; Edge must get one of its own.
+        Assert.NotEqual(edge.Id, (await repo.GetProfiles()).First().BrowserId);
+        Assert.Equal(edge.Id, fallback.Profile.BrowserId);
+        Assert.Null((await launcher.GetMatchAsync("https://example.org/no-profiles")).Profile);
     }
 
     public static TheoryData<object, string> ConfigValues => new()

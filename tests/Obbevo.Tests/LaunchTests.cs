@@ -20,7 +20,7 @@ public class LaunchTests
         var firefox = new Browser("Firefox", BrowserType.Firefox, "firefox");
         var chrome = new Browser("Google Chrome", BrowserType.Chrome, "google-chrome");
         await repo.Add([firefox, chrome]);
-        var release = new Profile("default-release", "default-release", firefox.Id);
+        var release = new Profile("abc.my work", "my work", firefox.Id);
         var work = new Profile("Profile 1", "Work", chrome.Id);
         await repo.Add([release, work]);
         await repo.Add(new Rule(0, 2, @"example\.org", RuleType.Url, firefox.Id, release.Id));
@@ -32,7 +32,7 @@ public class LaunchTests
         await TestHome.Until(() => home.Calls("firefox").Count == 2 && home.Calls("google-chrome").Count == 1);
         var firefoxCalls = home.Calls("firefox");
         Assert.Contains(firefoxCalls, args => args[^1] == ProductPage);
-        Assert.Contains(["-P", "default-release", "https://example.org/a?x=1&y=2"], firefoxCalls);
+        Assert.Contains(["-P", "my work", "https://example.org/a?x=1&y=2"], firefoxCalls);
         Assert.Equal(["--profile-directory=Profile 1", "https://example.com/b"], Assert.Single(home.Calls("google-chrome")));
         Assert.Equal(["(Unlicensed) Opening Firefox", "(Unlicensed) Opening Firefox", "(Unlicensed) Opening Google Chrome"], notifier.Titles);
     }

@@ -77,7 +77,7 @@ public class LaunchService(IRepo repo, INotifies notifier, ILaunchesBrowsers lau
 
         if (!profileById.TryGetValue(rule.ProfileId ?? string.Empty, out var profile))
         {
-            profile = profileById.Values.FirstOrDefault();
+            profile = profileById.Values.FirstOrDefault(p => p.BrowserId == browser.Id);
             log.LogWarning("Profile {expectedId} not found, falling back to {fallbackId}", rule.ProfileId, profile?.Name ?? "no profile");
         }
 
