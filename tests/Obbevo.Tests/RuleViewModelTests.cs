@@ -1,3 +1,5 @@
+using Microsoft.Data.Sqlite;
+using Obbevo.Application;
 using Obbevo.Application.Contracts;
 using Obbevo.Domain;
 using Obbevo.Ui.ViewModels;
@@ -96,5 +98,31 @@ public class RuleViewModelTests
 
         await TestHome.Until(() => rules.Items.Count == 2);
         Assert.Equal(["from-sync", ".*"], rules.Items.Select(r => r.Pattern));
+    }
+
+    [Fact]
+    public async Task QuickEditsOfACard_AreStoredInOrder_SoTheLastOneStays()
+    {
+        using var home = new TestHome();
+        var (rules, repo) = await OpenRulesScreen(home);
+        await Add(rules, "first");
+        var card = rules.Items[0];
+        const string typed = @"tmp\.fast1\.edit\.test";
+
+        // Another writer holds the database while the user types, so the saves have to wait.
+        await using (var writer = new SqliteConnection($"Data Source={Path.Combine(Env.AppDir, "app.db")}"))
+        {
+            writer.Open();
+            using var hold = writer.BeginTransaction(deferred: false);
+            foreach (var length in Enumerable.Range(1, typed.Length))
+            {
+                card.Pattern = typed[..length];
+                await Task.Delay(10);
+            }
+            await Task.Delay(100);
+        }
+
+        await Task.Delay(3000);
+        Assert.Equal([typed, ".*"], await StoredPatterns(repo));
     }
 }

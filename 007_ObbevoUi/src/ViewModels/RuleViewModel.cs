@@ -2,7 +2,8 @@
  * The rules screen: every rule in priority order (highest first) with the stored browsers and
  * profiles as its choices, a card to add a rule at the top, and delete, promote and demote for the
  * selection. The catch-all rule stays last and can be neither deleted nor moved. Edits of a card
- * are stored as they happen; rules added or removed elsewhere show up through RuleEvent.
+ * are stored as they happen, one after another; rules added or removed elsewhere show up through
+ * RuleEvent.
  */
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -76,7 +77,7 @@ public partial class RuleViewModel : ViewModelBase, IRuleViewModel
     }
 
     /// <summary>
-    /// Loading and the rule events change the list one at a time.
+    /// Loading, the rule events and the saves of edits run one at a time, in the order they came.
     /// </summary>
     private async Task Locked(Func<Task> change)
     {
@@ -128,7 +129,7 @@ public partial class RuleViewModel : ViewModelBase, IRuleViewModel
         if (sender is not ObservableRule { IsValid: true } item || !_storedProperties.Contains(e.PropertyName ?? ""))
             return;
 
-        _ = Task.Run(async () => await _repo.Update(item.Source));
+        _ = Locked(() => Task.Run(() => _repo.Update(item.Source)));
     }
 
     public async Task HandleAddClicked()
