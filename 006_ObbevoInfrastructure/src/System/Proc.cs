@@ -33,10 +33,10 @@ public static class Proc
         try
         {
             using var process = Process.Start(info)!;
-            var stdout = await process.StandardOutput.ReadToEndAsync();
-            await process.StandardError.ReadToEndAsync();
-            await process.WaitForExitAsync();
-            var lines = stdout.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).ToList();
+            // Both pipes are read together: a program that fills one while the other is read would stall.
+            var stdout = process.StandardOutput.ReadToEndAsync();
+            await Task.WhenAll(stdout, process.StandardError.ReadToEndAsync(), process.WaitForExitAsync());
+            var lines = stdout.Result.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).ToList();
             return (process.ExitCode == 0, lines);
         }
         catch (Exception)
