@@ -7,7 +7,7 @@ public static class Hash
 {
   public static string Sha1(string text)
   {
-    var bytes = Sha1(Encoding.ASCII.GetBytes(text));
+    var bytes = Sha1(Encoding.UTF8.GetBytes(text));
     return string.Join("", bytes.Select(b => $"{b:x2}"));
   }
 

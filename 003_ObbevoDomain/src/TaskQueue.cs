@@ -39,7 +39,10 @@ public class TaskQueue
 
   public Task Enqueue(Func<Task> method)
   {
-    return Enqueue(method());
+    // Not started here: Run starts it once the work queued before it has ended.
+    var work = new Task<Task>(method);
+    Enqueue(work);
+    return work.Unwrap();
   }
 
   public Task Enqueue(Task t)
@@ -53,22 +56,27 @@ public class TaskQueue
   {
     if (!_enqueued.Task.IsCompleted)
     {
-      _enqueued.SetResult();
+      _enqueued.TrySetResult();
     }
   }
 
   public async Task Run()
   {
     Stop();
+    // This run's own source: a later Stop cancels it before putting a fresh one in its place.
+    var canceler = _canceler;
     
-    while (!_canceler.IsCancellationRequested)
+    while (!canceler.IsCancellationRequested)
     {
       await _enqueued.Task;
       _enqueued = new();
 
       while (_queue.TryDequeue(out var task))
       {
-        await task;
+        if (task.Status == TaskStatus.Created)
+          task.Start();
+        // A failure reaches the one who enqueued it; the queue goes on.
+        await Task.WhenAny(task is Task<Task> work ? work.Unwrap() : task);
       }
     }
   }

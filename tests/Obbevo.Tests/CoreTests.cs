@@ -104,6 +104,19 @@ public class CoreTests
     }
 
     [Fact]
+    public async Task TaskQueue_RunsEnqueuedAsyncMethodsOneAfterAnother()
+    {
+        var queue = new TaskQueue();
+        var steps = new List<string>();
+
+        var first = queue.Enqueue(async () => { steps.Add("first starts"); await Task.Delay(200); steps.Add("first ends"); });
+        var second = queue.Enqueue(async () => { steps.Add("second starts"); await Task.Yield(); });
+        await Task.WhenAll(first, second);
+
+        Assert.Equal(["first starts", "first ends", "second starts"], steps);
+    }
+
+    [Fact]
     public void License_SignedWithTheKeyVerifies_OneChangedByteFails()
     {
         using var key = ECDsa.Create(ECCurve.NamedCurves.nistP256);
