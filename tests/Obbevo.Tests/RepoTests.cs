@@ -69,5 +69,6 @@ public class RepoTests
 
         Assert.Equal(-1, slow);
         Assert.Equal(0, fast);
+        Assert.Equal(0, await new EmptyDb().QueryAsync(_ => Task.FromResult(1)));
     }
 }

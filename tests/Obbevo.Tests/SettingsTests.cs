@@ -1,4 +1,6 @@
 using Obbevo.Application.Contracts;
+using Obbevo.Application.Contracts.Roles;
+using Obbevo.Application.Services.Config;
 using Obbevo.Infrastructure.System;
 using Obbevo.Ui.ViewModels;
 
@@ -37,6 +39,19 @@ public class SettingsTests
         await settings.HandleDefaultBrowserClicked();
         Assert.False(settings.IsDefaultBrowser);
         Assert.Equal("firefox_firefox.desktop", await DefaultWebBrowser());
+    }
+
+    [Fact]
+    public async Task Start_AsksOnceToBeTheDefaultBrowser_AndStoresWhenItAsked()
+    {
+        using var home = new TestHome();
+        home.AddRecorder("xdg-settings");
+
+        await home.Build().Get<ISyncsSystem>().SetDefaultBrowserAsync();
+        await home.Build().Get<ISyncsSystem>().SetDefaultBrowserAsync();
+
+        Assert.Equal(["get", "set", "get"], home.Calls("xdg-settings").Select(call => call[0]));
+        Assert.True(home.Build().Get<LastAskedToBeDefaultBrowser>().IsSet);
     }
 
     private static async Task<string> DefaultWebBrowser() =>

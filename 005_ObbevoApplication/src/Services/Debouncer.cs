@@ -16,9 +16,8 @@ public sealed class Debouncer(TimeSpan delay)
         {
             _cts.Cancel();
             _cts = new CancellationTokenSource();
+            return DebounceCore(action, _cts.Token);
         }
-
-        return DebounceCore(action, _cts.Token);
     }
 
     private async Task DebounceCore(Func<Task> action, CancellationToken token)

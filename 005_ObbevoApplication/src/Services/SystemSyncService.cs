@@ -3,6 +3,7 @@ using Obbevo.Application.Contracts.Roles;
 using Obbevo.Domain;
 
 using System.Collections.Concurrent;
+using Microsoft.Extensions.Logging;
 
 namespace Obbevo.Application.Services;
 
@@ -10,15 +11,23 @@ public class SystemSyncService(
     ISetsDefaultBrowser defaulter,
     IFindsBrowsers finder,
     Config.LastAskedToBeDefaultBrowser lastSetAsBrowser,
-    IRepo repo
+    IRepo repo,
+    ILogger<SystemSyncService> log
 ) : ISyncsSystem
 {
     public Task Run()
     {
         Task.Run(async () =>
         {
-            await SetDefaultBrowserAsync();
-            await SyncWithSystem();
+            try
+            {
+                await SetDefaultBrowserAsync();
+                await SyncWithSystem();
+            }
+            catch (Exception e)
+            {
+                log.LogError("Problem syncing with the system: {exception}", e);
+            }
         });
 
         return Tasks.None;

@@ -16,7 +16,7 @@ public static class Threads
 
         /// <summary>
         /// Runs the <paramref name="action"/> on the MAIN thread.
-        /// Just <see cref="Task.CompletedTask"/> once the <paramref name="action"/> is called.
+        /// Completes once the <paramref name="action"/> has run, or faults with what it threw.
         /// </summary>
         /// <param name="action"></param>
         public static Task RunAsync(Action action)
@@ -26,8 +26,15 @@ public static class Threads
 
             _ctx.Post(_ =>
             {
-                action();
-                tcs.SetResult();
+                try
+                {
+                    action();
+                    tcs.SetResult();
+                }
+                catch (Exception e)
+                {
+                    tcs.SetException(e);
+                }
             }, null);
 
             return tcs.Task;
