@@ -21,8 +21,7 @@ public partial class BrowserService : IFindsBrowsers, ILaunchesBrowsers, ISetsDe
     public Task<bool> LaunchBrowserAsync(Browser browser, string url, Profile profile = null,
         bool newInstance = false)
     {
-        Proc.FireAndForget(browser.Command, [..browser.GetArgs(profile, false), url]);
-        return true.AsTask();
+        return Proc.FireAndForget(browser.Command, [..browser.GetArgs(profile, false), url]).AsTask();
     }
 
     public async Task<ImmutableDictionary<string, Browser>> FindBrowsersAsync() =>

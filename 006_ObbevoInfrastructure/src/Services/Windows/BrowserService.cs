@@ -98,8 +98,7 @@ public class BrowserService(
   public Task<bool> LaunchBrowserAsync(Browser browser, string url, Profile? profile = null, bool newInstance = false)
   {
     var args = browser.GetArgs(profile, newInstance);
-    Proc.FireAndForget(browser.Command, [.. args, url]);
-    return true.AsTask();
+    return Proc.FireAndForget(browser.Command, [.. args, url]).AsTask();
   }
 
   public Task<bool> SetDefaultBrowserAsync()

@@ -11,7 +11,7 @@ internal static class RegistryKeyExtensions
 {
     public static List<ProtocolHandler> GetProtocolHandlers(this RegistryKey root, string protocol)
     {
-        var appsKey = root.OpenSubKey(@"SOFTWARE\RegisteredApplications");
+        using var appsKey = root.OpenSubKey(@"SOFTWARE\RegisteredApplications");
 
         if (appsKey == null)
             return new List<ProtocolHandler>();
@@ -43,7 +43,8 @@ internal static class RegistryKeyExtensions
         if (program == null)
             return false;
 
-        association = program.OpenSubKey("URLAssociations")?.GetValue(protocol) as string;
+        using var associations = program.OpenSubKey("URLAssociations");
+        association = associations?.GetValue(protocol) as string;
 
         return association != null;
     }
@@ -54,12 +55,12 @@ internal static class RegistryKeyExtensions
         if (root == null)
             return false;
 
-        var classKey = root.OpenSubKey(urlAssociation);
+        using var classKey = root.OpenSubKey(urlAssociation);
 
         if (classKey == null)
             return false;
 
-        var shellKey = classKey.OpenSubKey(@"shell\open\command");
+        using var shellKey = classKey.OpenSubKey(@"shell\open\command");
         var objToString = shellKey?.GetValue(null)?.ToString();
         var replace = objToString?.Replace("\"", "");
         command = replace?.TrimAfter(".exe");

@@ -17,7 +17,8 @@ public class RegistryReader
 
     public string GetCommandForUrlAssociation(string urlAssociation)
     {
-        return new[] { Registry.ClassesRoot, Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Classes") }
+        using var machineClasses = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Classes");
+        return new[] { Registry.ClassesRoot, machineClasses }
             .Select(root => root.TryGetCommand(urlAssociation, out var command) ? command : null)
             .FirstOrDefault(command => command != null);
     }

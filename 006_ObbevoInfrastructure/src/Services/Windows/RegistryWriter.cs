@@ -16,7 +16,7 @@ public class RegistryWriter
     private const string _appDescription = "Cross-platform URL launcher";
     private readonly RegistryKey _registeredAppKey;
     private string AppIcon => Env.ExePath + ",0";
-    private string AppOpenUrlCommand => $@"{Env.ExePath} %1";
+    private string AppOpenUrlCommand => $@"""{Env.ExePath}"" ""%1""";
     private string AppKey => @"SOFTWARE\Obbevo";
     private string UrlKey => $@"SOFTWARE\Classes\{_appID}URL";
     private string CapabilityKey => @"SOFTWARE\Obbevo\Capabilities";
@@ -58,15 +58,14 @@ public class RegistryWriter
         switch (GetRegisterStatus())
         {
             case RegisterStatus.Unregistered:
-                await RegisterAsync();
-                return true;
+                return await RegisterAsync();
             case RegisterStatus.Registered:
-                await UnregisterAsync();
-                return true;
+                return await UnregisterAsync();
             case RegisterStatus.Updated:
                 // self-healing
                 UnregisterCoreAsync();
-                await RegisterCoreAsync();
+                if (!await RegisterCoreAsync())
+                    return false;
                 await _notifier.NotifyAsync("Updated location.",
                     "Obbevo has been re-registered with a new path.");
                 return true;
@@ -127,8 +126,8 @@ public class RegistryWriter
     private bool UnregisterCoreAsync() =>
         (Effect.Try(
              () => { Registry.CurrentUser.DeleteSubKeyTree(AppKey, false); }) &
-         Effect.Try(() => _registeredAppKey?.DeleteValue(_appID)) &
-         Effect.Try(() => Registry.CurrentUser.DeleteSubKeyTree(UrlKey)));
+         Effect.Try(() => _registeredAppKey?.DeleteValue(_appID, false)) &
+         Effect.Try(() => Registry.CurrentUser.DeleteSubKeyTree(UrlKey, false)));
 
     private static Task<bool> OpenSettingsAsync() =>
         Proc.RunShellAsync("ms-settings:defaultapps?registeredAppUser=Obbevo");
