@@ -8,7 +8,9 @@ public static class ObservableCollectionExtensions
 {
     public static void Refill<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
     {
-        collection.Clear();
+        // One by one, so that each removal names its item (a Reset names none).
+        for (var i = collection.Count - 1; i >= 0; i--)
+            collection.RemoveAt(i);
         collection.AddRange(items);
     }
 

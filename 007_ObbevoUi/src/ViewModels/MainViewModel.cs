@@ -98,7 +98,11 @@ public partial class MainViewModel : ViewModelBase, IMainViewModel
     partial void OnLaunchUrlChanged(string value)
     {
         Task.Run(async () =>
-            BrowserToLaunch = (await _launcher.GetMatchAsync(value)).Browser
-        );
+        {
+            var browser = (await _launcher.GetMatchAsync(value)).Browser;
+            // A lookup for a URL typed over since then is not shown.
+            if (value == LaunchUrl)
+                BrowserToLaunch = browser;
+        });
     }
 }
