@@ -63,7 +63,10 @@ internal class NotifyService : INotifies
 
         UNUserNotificationCenter.Current.AddNotificationRequest(request, err =>
         {
-            var _ = err.IsNull();
+            if (!err.IsNull())
+            {
+                Console.WriteLine("  Err: " + err.LocalizedDescription);
+            }
         });
     }
 }
