@@ -1,4 +1,4 @@
-// Stand-in of Apple's AppKit framework (only what 001_ObbevoMac calls), for building and running
+// Stand-in of Apple's AppKit framework (only what src/Obbevo.Mac calls), for building and running
 // the Mac start off a Mac. Not the real framework: the run loop runs queued work on the thread
 // that calls Run, and the workspace remembers default applications for this process only.
 using System.Collections.Concurrent;

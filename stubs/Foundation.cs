@@ -1,4 +1,4 @@
-// Stand-in of Apple's Foundation framework (only what 001_ObbevoMac calls), for building and
+// Stand-in of Apple's Foundation framework (only what src/Obbevo.Mac calls), for building and
 // running the Mac start off a Mac. Not the real framework.
 using System.Xml;
 using System.Xml.Linq;

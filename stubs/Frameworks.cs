@@ -1,5 +1,5 @@
 // Stand-in of Apple's CoreGraphics, CoreServices (Launch Services) and UniformTypeIdentifiers
-// (only what 001_ObbevoMac calls), for building and running the Mac start off a Mac. Not the real
+// (only what src/Obbevo.Mac calls), for building and running the Mac start off a Mac. Not the real
 // frameworks.
 using AppKit;
 using Foundation;

@@ -1,4 +1,4 @@
-// Stand-in of Apple's UserNotifications framework (only what 001_ObbevoMac calls), for building
+// Stand-in of Apple's UserNotifications framework (only what src/Obbevo.Mac calls), for building
 // and running the Mac start off a Mac. Not the real framework: a notification the delegate lets
 // show as a banner is written to the console, and authorization is granted when asked for.
 using Foundation;
