@@ -132,14 +132,14 @@ public partial class EmptyRepo : IRepo
         return Tasks.ForArg(_profiles.Remove, profileId);
     }
 
-    public Task Add(Rule pref)
+    public Task Add(Rule rule)
     {
-        return Tasks.ForVoid(_rules.Add, pref.Id, pref);
+        return Tasks.ForVoid(_rules.Add, rule.Id, rule);
     }
 
-    public Task Update(Rule pref)
+    public Task Update(Rule rule)
     {
-        return Tasks.ForVoid(() => _rules[pref.Id] = pref);
+        return Tasks.ForVoid(() => _rules[rule.Id] = rule);
     }
 
     public Task<List<Rule>> GetRules()
@@ -162,14 +162,14 @@ public partial class EmptyRepo : IRepo
         return _rules.Values.Where(p => p.BrowserId == browser.Id).ToList().AsTask();
     }
 
-    public Task Remove(Rule pref)
+    public Task Remove(Rule rule)
     {
-        return Tasks.ForVoid(_rules.Remove, pref.Id);
+        return Tasks.ForVoid(_rules.Remove, rule.Id);
     }
 
-    public Task<bool> TryRemoveRule(int prefId)
+    public Task<bool> TryRemoveRule(int ruleId)
     {
-        return Tasks.ForArg(_rules.Remove, prefId);
+        return Tasks.ForArg(_rules.Remove, ruleId);
     }
 
     public Task Set(LicenseData license)

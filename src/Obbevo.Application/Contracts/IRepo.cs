@@ -11,13 +11,13 @@ public interface IRepo
     Task Remove(Browser browser);
     Task<bool> TryRemoveBrowser(string browserId);
 
-    Task Add(Rule pref);
-    Task Update(Rule pref);
+    Task Add(Rule rule);
+    Task Update(Rule rule);
     Task<List<Rule>> GetRules();
     Task<Rule> GetRule(int id);
     Task<int> GetRuleMaxPriority();
     Task<List<Rule>> GetRulesForBrowser(Browser browser);
-    Task Remove(Rule browser);
+    Task Remove(Rule rule);
 
     Task Add(Profile profile);
     Task Add(IEnumerable<Profile> profiles);

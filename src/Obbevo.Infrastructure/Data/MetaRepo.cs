@@ -143,19 +143,19 @@ public class MetaRepo : IRepo
         return _dbRepo.Remove(profile);
     }
 
-    public Task Add(Rule pref)
+    public Task Add(Rule rule)
     {
-        return _dbRepo.Add(pref);
+        return _dbRepo.Add(rule);
     }
 
-    public Task Update(Rule pref)
+    public Task Update(Rule rule)
     {
-        return _dbRepo.Update(pref);
+        return _dbRepo.Update(rule);
     }
 
-    public Task Remove(Rule pref)
+    public Task Remove(Rule rule)
     {
-        return _dbRepo.Remove(pref);
+        return _dbRepo.Remove(rule);
     }
 
     public Task Add(Config setting)

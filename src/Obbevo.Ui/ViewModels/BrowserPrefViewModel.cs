@@ -110,15 +110,15 @@ public partial class BrowserPrefViewModel : ViewModelBase, IBrowserPrefViewModel
             return;
 
         // Rules are read and moved before the browser is removed, while they are still linked to its id.
-        var prefs = await GetRules(selection);
-        await AddPrefsBack(prefs);
+        var rules = await GetRules(selection);
+        await AddRulesBack(rules);
         await _repo.TryRemoveBrowser(selection.Id);
     }
 
     private Task<List<Rule>> GetRules(ObservableBrowser selection) =>
         _repo.GetRulesForBrowser(selection.Source);
 
-    private async Task AddPrefsBack(List<Rule> prefs)
+    private async Task AddRulesBack(List<Rule> rules)
     {
         // Example: deleting one of two browsers moves every rule to the remaining one; deleting
         // the last one stores Browser.Unknown and points the rules there.
@@ -129,10 +129,10 @@ public partial class BrowserPrefViewModel : ViewModelBase, IBrowserPrefViewModel
             await _repo.Add(newBrowser);
         }
 
-        foreach (var pref in prefs)
+        foreach (var rule in rules)
         {
-            pref.BrowserId = newBrowser.Id;
-            await _repo.Update(pref);
+            rule.BrowserId = newBrowser.Id;
+            await _repo.Update(rule);
         }
     }
 
