@@ -10,7 +10,7 @@ namespace Obbevo.Application.Services;
 public class SystemSyncService(
     ISetsDefaultBrowser defaulter,
     IFindsBrowsers finder,
-    Config.LastAskedToBeDefaultBrowser lastSetAsBrowser,
+    Config.LastAskedToBeDefaultBrowser lastAskedToBeDefault,
     IRepo repo,
     ILogger<SystemSyncService> log
 ) : ISyncsSystem
@@ -54,12 +54,12 @@ public class SystemSyncService(
 
     private bool AlreadySetDefaultBrowser()
     {
-        if (lastSetAsBrowser.IsSet)
+        if (lastAskedToBeDefault.IsSet)
         {
             return true;
         }
 
-        lastSetAsBrowser.Set();
+        lastAskedToBeDefault.Set();
         return false;
     }
 
@@ -96,9 +96,9 @@ public class SystemSyncService(
         var rules = await GetRulesByBrowserId();
         foreach (var id in removedBrowserIds)
         {
-            if (rules.TryGetValue(id, out var rulesToRemove))
+            if (rules.TryGetValue(id, out var rulesOfBrowser))
             {
-                foreach (var r in rulesToRemove)
+                foreach (var r in rulesOfBrowser)
                 {
                     r.BrowserId = knownBrowsers.Keys.FirstOrDefault(foundBrowsers.ContainsKey);
                     await repo.Update(r);
@@ -164,9 +164,9 @@ public class SystemSyncService(
         var rules = await GetRulesByProfileId();
         foreach (var id in removedProfileIds)
         {
-            if (rules.TryGetValue(id, out var rulesToRemove))
+            if (rules.TryGetValue(id, out var rulesOfProfile))
             {
-                foreach (var r in rulesToRemove)
+                foreach (var r in rulesOfProfile)
                 {
                     r.ProfileId = ProfileId.None.Value;
                     await repo.Update(r);
@@ -215,7 +215,7 @@ public class SystemSyncService(
     {
         var rules = await repo.GetRules();
         var rulesByBrowserId = rules
-            .GroupBy(lp => lp.BrowserId ?? "")
+            .GroupBy(rule => rule.BrowserId ?? "")
             .ToDictionary(group => group.Key, group => group.ToList());
 
         return rulesByBrowserId;
@@ -225,7 +225,7 @@ public class SystemSyncService(
     {
         var rules = await repo.GetRules();
         var rulesByProfileId = rules
-            .GroupBy(lp => lp.ProfileId ?? "")
+            .GroupBy(rule => rule.ProfileId ?? "")
             .ToDictionary(group => group.Key, group => group.ToList());
 
         return rulesByProfileId;
@@ -238,7 +238,7 @@ public class SystemSyncService(
             return;
         }
 
-        var hasCatchAll = (await repo.GetRules()).Any(url => url.Pattern == Rule.CatchAll.Pattern);
+        var hasCatchAll = (await repo.GetRules()).Any(rule => rule.Pattern == Rule.CatchAll.Pattern);
 
         if (hasCatchAll)
         {
