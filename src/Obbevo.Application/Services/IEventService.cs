@@ -1,11 +1,10 @@
 using Obbevo.Domain.Events;
-using System.Runtime.CompilerServices;
 
 namespace Obbevo.Application.Services;
 
 public interface IEventService : IDisposable
 {
-    Task PublishAsync(IEvent @value);
+    Task PublishAsync(IEvent value);
 
     /// <summary>
     /// Subscribes to an event of type T asynchronously and invokes the specified event handler when the event is published.

@@ -1,5 +1,4 @@
 using Obbevo.Domain;
-using System.Diagnostics.Metrics;
 
 namespace Obbevo.Application.Contracts.Roles;
 
