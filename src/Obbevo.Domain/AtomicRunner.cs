@@ -34,7 +34,7 @@ public class AtomicRunner
   
   public async Task<T> AfterSingletonPrecondition<T>(Func<Task> precondition, Func<T> work)
   {
-    await ((_preconditionTask ?? Run(precondition)));
+    await (_preconditionTask ?? Run(precondition));
     return work();
   }
   

@@ -28,7 +28,7 @@ public class DesignUiModule : Module
         builder.RegisterType<MainViewModel>().As<IMainViewModel>().OnActivated(e => e.Instance.Init());
         builder.RegisterType<SettingsViewModel>().As<ISettingsViewModel>();
         builder.RegisterType<LicenseViewModel>().As<ILicenseViewModel>();
-        builder.RegisterType<RuleViewModel>().As<IRuleViewModel>().OnActivated(e => ((RuleViewModel)e.Instance).Init());
+        builder.RegisterType<RuleViewModel>().As<IRuleViewModel>().OnActivated(e => e.Instance.Init());
         builder.RegisterType<BrowserPrefViewModel>()
             .As<IBrowserPrefViewModel>();
 

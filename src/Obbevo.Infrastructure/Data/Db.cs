@@ -36,7 +36,7 @@ public class Db(IDbContextFactory<AppDbContext> factory, IEventService events) :
         // The schema is made before the time starts, so only the query itself can run out of it.
         await EnsureCreatedAsync();
         var task = QueryAsync(query);
-        return await ((Task)task).ExpiresIn(timeout) ? await task : fallback;
+        return await task.ExpiresIn(timeout) ? await task : fallback;
     }
 
     public Task EffectAsync(Action<IAppDbContext> effect) =>

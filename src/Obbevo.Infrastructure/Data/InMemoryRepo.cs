@@ -74,7 +74,7 @@ public class InMemoryRepo : Repo, IInMemoryRepo
 
     private async Task<T> WaitForReady<T>(Func<IndexedRepoData, T> method, T fallback)
     {
-        var isReady = await ((Task)_ready.Task).ExpiresIn(TimeSpan.FromSeconds(1));
+        var isReady = await _ready.Task.ExpiresIn(TimeSpan.FromSeconds(1));
         if (!isReady) return fallback;
         var data = await _ready.Task;
         return data is null ? fallback : method(data);

@@ -11,7 +11,7 @@ public class RegistryReader
     public List<ProtocolHandler> GetProtocolHandlers(string protocol)
     {
         return new[] { Registry.LocalMachine, Registry.CurrentUser }
-            .SelectMany((RegistryKey root) => root.GetProtocolHandlers(protocol))
+            .SelectMany(root => root.GetProtocolHandlers(protocol))
             .ToList();
     }
 
