@@ -24,9 +24,8 @@ internal class NotifyService : INotifies
             }
 
             Console.WriteLine("RequestAuthorizationAsync");
-            var tuple = await UNUserNotificationCenter.Current.RequestAuthorizationAsync(
+            var (approved, err) = await UNUserNotificationCenter.Current.RequestAuthorizationAsync(
                 UNAuthorizationOptions.Alert | UNAuthorizationOptions.Sound);
-            var (approved, err) = tuple;
             Console.WriteLine($"  Approved?: {approved}");
             if (!err.IsNull())
             {
@@ -58,8 +57,7 @@ internal class NotifyService : INotifies
             Sound = UNNotificationSound.Default
         };
 
-        UNNotificationTrigger? trigger = null;
-        var request = UNNotificationRequest.FromIdentifier("notificationId", content , trigger);
+        var request = UNNotificationRequest.FromIdentifier("notificationId", content, null);
 
         UNUserNotificationCenter.Current.AddNotificationRequest(request, err =>
         {

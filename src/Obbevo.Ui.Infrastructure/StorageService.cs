@@ -27,7 +27,6 @@ public abstract class StorageService : IReadsFile, IWritesFile
             return FileData.None;
         }
 
-        await using var stream = await files[0].OpenReadAsync();
         var             name   = $"{files[0].Path}";
         var             data   = await MapBytes(files[0]);
         return new FileData(name, data);

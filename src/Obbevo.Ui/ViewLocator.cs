@@ -21,13 +21,11 @@ public class ViewLocator : IDataTemplate, IViewLocator
 
         if (type == null)
         {
-            var textBlock = new TextBlock { Text = $"View for {data?.GetType().Name} wasn't found (tried '{name}')" };
-            return textBlock;
+            return new TextBlock { Text = $"View for {data?.GetType().Name} wasn't found (tried '{name}')" };
         }
         else
         {
-            var control = (Control)Activator.CreateInstance(type)!;
-            return control;
+            return (Control)Activator.CreateInstance(type)!;
         }
     }
 

@@ -76,9 +76,7 @@ public partial class BrowserService : IFindsBrowsers, ILaunchesBrowsers, ISetsDe
     {
         var browserName = BrowserNameMapper.FromPath(browserNameString);
 
-        var browserPath = await Proc.RunAsync("which", browserNameString ?? "");
-        var ok = browserPath.Item1;
-        var stdout = browserPath.Item2;
+        var (ok, stdout) = await Proc.RunAsync("which", browserNameString);
 
         if (!ok) return Browser.Unknown;
         if (stdout.Count == 0) return Browser.Unknown;

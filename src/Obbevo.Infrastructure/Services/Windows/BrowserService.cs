@@ -78,7 +78,6 @@ public class BrowserService(
   private static List<Profile> GetFirefoxProfiles()
   {
     var profileDirNames = Directory.EnumerateDirectories($@"{Env.LocalAppData}\Mozilla\Firefox\Profiles")
-      .Select(dir => dir.ToString())
       .ToList();
 
     return profileDirNames

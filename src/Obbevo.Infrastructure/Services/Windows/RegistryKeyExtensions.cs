@@ -16,7 +16,7 @@ internal static class RegistryKeyExtensions
         if (appsKey == null)
             return new List<ProtocolHandler>();
 
-        var userChoicesKey = appsKey
+        var handlers = appsKey
             .GetValueNames()
             .Select(appName =>
             {
@@ -27,7 +27,7 @@ internal static class RegistryKeyExtensions
             })
             .Where(a => a.ok)
             .Select(a => new ProtocolHandler(a.appName, a.association));
-        return userChoicesKey.ToList();
+        return handlers.ToList();
     }
 
     private static bool TryGetUrlAssociation(this RegistryKey root, RegistryKey key, string appName,
@@ -61,9 +61,7 @@ internal static class RegistryKeyExtensions
             return false;
 
         using var shellKey = classKey.OpenSubKey(@"shell\open\command");
-        var objToString = shellKey?.GetValue(null)?.ToString();
-        var replace = objToString?.Replace("\"", "");
-        command = replace?.TrimAfter(".exe");
+        command = shellKey?.GetValue(null)?.ToString()?.Replace("\"", "").TrimAfter(".exe");
 
         return command != null;
     }
