@@ -4,7 +4,6 @@
  * a pattern's anchors.
  */
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 
 namespace Obbevo.Ui.Model;
@@ -19,26 +18,10 @@ public record PatternType(string DisplayName)
 
     public static PatternType Regex { get; } = new("Regex");
 
-    public static List<PatternType> All
-    {
-        get
-        {
-            int size = 4;
-            var list = new List<PatternType>(size);
-            // SetCount raises Count to 4 so the span covers four writable slots; each call returns
-            // a fresh list.
-            CollectionsMarshal.SetCount(list, size);
-            var span = CollectionsMarshal.AsSpan(list);
-            
-            int i = 0;
-            span[i++] = StartsWith;
-            span[i++] = EndsWith;
-            span[i++] = Contains;
-            span[i++] = Regex;
-                                    
-            return list;
-        } 
-    }
+    /// <summary>
+    /// Each call returns a fresh list.
+    /// </summary>
+    public static List<PatternType> All => [StartsWith, EndsWith, Contains, Regex];
 
     public static PatternType FromString(string s)
     {
