@@ -15,10 +15,8 @@ public record RepoData(
     LicenseData License
 )
 {
-    // 性能优化：使用并行加载减少初始化时间
     public static async Task<RepoData> FromRepoAsync(IRepo repo)
     {
-        // 并行加载所有数据
         var browsersTask = repo.GetBrowsers();
         var profilesTask = repo.GetProfiles();
         var rulesTask = repo.GetRules();
