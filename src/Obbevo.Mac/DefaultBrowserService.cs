@@ -70,10 +70,10 @@ public class DefaultBrowserService : ISetsDefaultBrowser
     private static bool BringDialogToFront()
     {
         // uiagent
-        var finder = NSWorkspace.SharedWorkspace.RunningApplications
+        var uiAgent = NSWorkspace.SharedWorkspace.RunningApplications
             .FirstOrDefault(app => app.BundleIdentifier == "com.apple.coreservices.uiagent");
 
-        return finder?.Activate(NSApplicationActivationOptions.ActivateAllWindows) == true;
+        return uiAgent?.Activate(NSApplicationActivationOptions.ActivateAllWindows) == true;
     }
 
     private static bool SetWithLaunchServices(NSBundle? bundle)

@@ -26,9 +26,9 @@ public static class ObservableCollectionExtensions
     {
         if (e.Action == NotifyCollectionChangedAction.Reset)
         {
-            foreach (T publication in items)
+            foreach (T item in items)
             {
-                publication.PropertyChanged -= handleChange;
+                item.PropertyChanged -= handleChange;
             }
         }
 
@@ -37,9 +37,9 @@ public static class ObservableCollectionExtensions
         {
             foreach (object? oldItem in e.OldItems)
             {
-                if (oldItem is INotifyPropertyChanged publication)
+                if (oldItem is INotifyPropertyChanged item)
                 {
-                    publication.PropertyChanged -= handleChange;
+                    item.PropertyChanged -= handleChange;
                 }
             }
         }
@@ -48,9 +48,9 @@ public static class ObservableCollectionExtensions
         {
             foreach (object? newItem in e.NewItems)
             {
-                if (newItem is INotifyPropertyChanged publication)
+                if (newItem is INotifyPropertyChanged item)
                 {
-                    publication.PropertyChanged += handleChange;
+                    item.PropertyChanged += handleChange;
                 }
             }
         }

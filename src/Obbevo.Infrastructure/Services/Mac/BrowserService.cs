@@ -14,11 +14,11 @@ namespace Obbevo.Infrastructure.Services.Mac;
 
 public class BrowserService : IFindsBrowsers, ILaunchesBrowsers, ISetsDefaultBrowser
 {
-    private readonly ISetsDefaultBrowser _mac;
+    private readonly ISetsDefaultBrowser _defaulter;
 
     public BrowserService(ISetsDefaultBrowser defaulter)
     {
-        _mac = defaulter;
+        _defaulter = defaulter;
     }
 
     public async Task<ImmutableDictionary<string, Browser>> FindBrowsersAsync()
@@ -30,9 +30,9 @@ public class BrowserService : IFindsBrowsers, ILaunchesBrowsers, ISetsDefaultBro
         return !ok ?
             ImmutableDictionary<string, Browser>.Empty :
             (from line in lines
-                let k = new { app = line, name = BrowserNameMapper.FromPath(line) }
-                where k.name != BrowserType.Unknown
-                select new Browser(BrowserNameMapper.ToFriendlyString(k.name), k.name, k.app)
+                let found = new { app = line, name = BrowserNameMapper.FromPath(line) }
+                where found.name != BrowserType.Unknown
+                select new Browser(BrowserNameMapper.ToFriendlyString(found.name), found.name, found.app)
             ).ToImmutableDictionary(b => b.Id);
     }
 
@@ -82,11 +82,11 @@ public class BrowserService : IFindsBrowsers, ILaunchesBrowsers, ISetsDefaultBro
         return Proc.FireAndForget(exe, args);
     }
 
-    public Task<bool> SetDefaultBrowserAsync() => _mac.SetDefaultBrowserAsync();
+    public Task<bool> SetDefaultBrowserAsync() => _defaulter.SetDefaultBrowserAsync();
 
-    public Task<bool> UnsetDefaultBrowserAsync() => _mac.UnsetDefaultBrowserAsync();
+    public Task<bool> UnsetDefaultBrowserAsync() => _defaulter.UnsetDefaultBrowserAsync();
 
-    public Task<bool> ToggleDefaultBrowserAsync() => _mac.ToggleDefaultBrowserAsync();
+    public Task<bool> ToggleDefaultBrowserAsync() => _defaulter.ToggleDefaultBrowserAsync();
 
-    public Task<bool> GetIsDefaultBrowserAsync() => _mac.GetIsDefaultBrowserAsync();
+    public Task<bool> GetIsDefaultBrowserAsync() => _defaulter.GetIsDefaultBrowserAsync();
 }

@@ -9,12 +9,10 @@ internal static class MacOpenCommand
         url = EnsureProtocol(url);
 
         var args = browser.GetArgs(profile, newWindow);
-        const string n = "-n";
-
-        var macOpenCommand = newInstance ? n : "";
+        var newInstanceFlag = newInstance ? "-n" : "";
 
         string[] command = browser.Type is BrowserType.Safari
-            ? [macOpenCommand, "-u", url, "-a", @$"""{browser.Command}"""]
+            ? [newInstanceFlag, "-u", url, "-a", @$"""{browser.Command}"""]
             : [
                 "-na", $@"""{browser.Command}""", "--args", ..args, url
               ];

@@ -63,7 +63,7 @@ public class RegistryWriter
                 return await UnregisterAsync();
             case RegisterStatus.Updated:
                 // self-healing
-                UnregisterCoreAsync();
+                UnregisterCore();
                 if (!await RegisterCoreAsync())
                     return false;
                 await _notifier.NotifyAsync("Updated location.",
@@ -111,7 +111,7 @@ public class RegistryWriter
 
     public async Task<bool> UnregisterAsync()
     {
-        if (!UnregisterCoreAsync())
+        if (!UnregisterCore())
         {
             await _notifier.NotifyAsync("Unregister Failed",
                 "Obbevo there was a problem unregistering as a browser.");
@@ -123,7 +123,7 @@ public class RegistryWriter
         return true;
     }
 
-    private bool UnregisterCoreAsync() =>
+    private bool UnregisterCore() =>
         (Effect.Try(
              () => { Registry.CurrentUser.DeleteSubKeyTree(AppKey, false); }) &
          Effect.Try(() => _registeredAppKey?.DeleteValue(_appID, false)) &
