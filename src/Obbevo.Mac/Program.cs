@@ -63,7 +63,7 @@ public sealed class Program
     private static void RelaunchWithUi()
     {
         var bundlePath = Foundation.NSBundle.MainBundle.BundlePath;
-        Proc.FireAndForget("open", ["-na", bundlePath, "--args", "--ui"]);
+        Proc.FireAndForget("open", ["-na", bundlePath, "--args", MacFlags.UiArg]);
     }
 
     // Avalonia configuration, don't remove; also used by visual designer.
