@@ -3,7 +3,7 @@
  */
 namespace Obbevo.Domain;
 /// <summary>
-/// FileData represents a file sent from the background page to the settings page during backup and restore operations.
+/// FileData represents a file the user picked, such as a licence file to import.
 /// </summary>
 public record FileData(string Path, byte[] Data)
 {
